@@ -1,0 +1,9 @@
+namespace Ixtetor.Saas
+{
+    public enum TenantActivationState
+    {
+        Active,
+        ActiveWithLimitedTime,
+        Passive
+    }
+}

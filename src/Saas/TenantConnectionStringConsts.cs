@@ -1,0 +1,7 @@
+namespace Ixtetor.Saas
+{
+    public static class TenantConnectionStringConsts
+    {
+        public const int MaxPasswordLength = 128;
+    }
+}
